@@ -17,7 +17,7 @@ namespace VellaRia.Desktop.DocuRec.Service.Common
             listener_ = new HttpListener();
             listener_.Prefixes.Add(Consts.DesktopHost);
             listener_.Start();
-            listener_.BeginGetContext(Answer, listener_);
+            listener_.BeginGetContext(Answer, null);
 
             if (console)
             {
@@ -32,11 +32,10 @@ namespace VellaRia.Desktop.DocuRec.Service.Common
 
         private void Answer(IAsyncResult result)
         {
-            HttpListener listener = (HttpListener)result.AsyncState;
-            if (!listener.IsListening) return;
+            if (!listener_.IsListening) return;
 
-            HttpListenerResponse response = listener.EndGetContext(result).Response;
-            listener.BeginGetContext(Answer, listener);
+            HttpListenerResponse response = listener_.EndGetContext(result).Response;
+            listener_.BeginGetContext(Answer, null);
 
             byte[] page = Encoding.UTF8.GetBytes("<html><body><h1>DocuRec Sync</h1><p>Service started " + started_ + "</p></body></html>");
             response.ContentType = "text/html; charset=utf-8";
