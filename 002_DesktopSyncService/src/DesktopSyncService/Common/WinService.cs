@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Text;
 using VellaRia.Desktop.DocuRec.ServiceInterface;
@@ -34,13 +35,21 @@ namespace VellaRia.Desktop.DocuRec.Service.Common
         {
             if (!listener_.IsListening) return;
 
-            HttpListenerResponse response = listener_.EndGetContext(result).Response;
-            listener_.BeginGetContext(Answer, null);
+            HttpListenerResponse response = null;
+            try
+            {
+                response = listener_.EndGetContext(result).Response;
+                listener_.BeginGetContext(Answer, null);
 
-            byte[] page = Encoding.UTF8.GetBytes("<html><body><h1>DocuRec Sync</h1><p>Service started " + started_ + "</p></body></html>");
-            response.ContentType = "text/html; charset=utf-8";
-            response.OutputStream.Write(page, 0, page.Length);
-            response.Close();
+                byte[] page = Encoding.UTF8.GetBytes("<html><body><h1>DocuRec Sync</h1><p>Service started " + started_ + "</p></body></html>");
+                response.ContentType = "text/html; charset=utf-8";
+                response.OutputStream.Write(page, 0, page.Length);
+                response.Close();
+            }
+            catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is IOException)
+            {
+                response?.Abort();
+            }
         }
     }
 }
