@@ -7,10 +7,10 @@ namespace ElvaZo.Installer.IsVC2012RedistInstalled
     {
         static void Main(string[] args)
         {
-            CreateFileIndicatingInstall();
+            WriteInstallRequiredValues();
         }
 
-        public static void CreateFileIndicatingInstall()
+        public static void WriteInstallRequiredValues()
         {
             //Write-Installation of both VC Redist 2012 and VC Redist 2013
 
